@@ -1,0 +1,3 @@
+namespace SysaDex.Portable.Models
+{
+}

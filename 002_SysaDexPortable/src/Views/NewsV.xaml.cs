@@ -1,0 +1,101 @@
+using SysaDex.Portable.Models;
+using SysaDex.Portable.ViewModels;
+using SysaDex.Portable.Helpers;
+using Xamarin.Forms;
+using SysaDex.Portable.Properties.Languages;
+using MyResourcesX;
+using Xamarin.Essentials;
+
+namespace SysaDex.Portable.Views
+{
+    public partial class NewsV : ViewMenuBase
+    {
+        private DataTemplate CreateNewsItemTemplate()
+        {
+            // The factory runs once for each cell the list creates, so every row gets its own grid
+            // whose bindings resolve against that row's entry.
+            return new DataTemplate(() =>
+            {
+                var grid = new Grid();
+                // Two fixed 25-unit rows make each cell 50 units high, whatever the text length.
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(25) });
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(25) });
+                // The icon column is 45 and the amount column 75, so the name column gets the
+                // remaining width.
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(45) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(75) });
+
+                var image = new Image
+                {
+                    HeightRequest = 25,
+                    VerticalOptions = LayoutOptions.Center
+                };
+                image.SetBinding(Image.SourceProperty, "NombreImagen");
+                Grid.SetRow(image, 0);
+                // The icon spans both rows, so the 25-unit image is centred in the full 50-unit
+                // height.
+                Grid.SetRowSpan(image, 2);
+                grid.Children.Add(image);
+
+                var nameLayout = new StackLayout
+                {
+                    Orientation = StackOrientation.Horizontal
+                };
+                Grid.SetRow(nameLayout, 0);
+                Grid.SetColumn(nameLayout, 1);
+
+                var nameLabel = new Label
+                {
+                    Margin = new Thickness(5, 0, 0, 0),
+                    LineBreakMode = LineBreakMode.TailTruncation,
+                    VerticalOptions = LayoutOptions.Center
+                };
+                Grid.SetRow(nameLabel, 0);
+                Grid.SetColumn(nameLabel, 1);
+                nameLabel.SetBinding(Label.TextProperty, "Nombre");
+                nameLabel.SetBinding(Label.FontAttributesProperty, "FA");
+                nameLayout.Children.Add(nameLabel);
+                grid.Children.Add(nameLayout);
+
+                var amountLabel = new Label
+                {
+                    Margin = new Thickness(5, 0, 5, 0),
+                    VerticalOptions = LayoutOptions.Center,
+                    HorizontalOptions = LayoutOptions.EndAndExpand
+                };
+                Grid.SetRow(amountLabel, 0);
+                Grid.SetColumn(amountLabel, 2);
+                // Spanning both rows centres the amount vertically across the whole cell.
+                Grid.SetRowSpan(amountLabel, 2);
+                // The converter turns the amount into text with two decimals.
+                amountLabel.SetBinding(Label.TextProperty, new Binding("Importe", converter: new NumberToStringP2DecConverter()));
+                // Binding to the same FA value keeps the amount's weight matched to the name's.
+                amountLabel.SetBinding(Label.FontAttributesProperty, "FA");
+                grid.Children.Add(amountLabel);
+
+                var dueLayout = new StackLayout
+                {
+                    Orientation = StackOrientation.Horizontal,
+                    Margin = new Thickness(5, 0, 0, 0)
+                };
+                Grid.SetRow(dueLayout, 1);
+                Grid.SetColumn(dueLayout, 1);
+                // This spans columns 1 and 2, so in the second row it shares column 2 with the
+                // amount label.
+                Grid.SetColumnSpan(dueLayout, 2);
+
+                var dueLabel = new Label
+                {
+                    Margin = new Thickness(0, 0, 5, 0),
+                    FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label))
+                };
+                dueLabel.SetBinding(Label.TextProperty, "LineaVto");
+                dueLayout.Children.Add(dueLabel);
+                grid.Children.Add(dueLayout);
+
+                return new ViewCell { View = grid };
+            });
+        }
+    }
+}
