@@ -7,6 +7,19 @@ namespace SysaDex.Android {
 		static Resource () {
 			global::Android.Runtime.ResourceIdManager.UpdateIdValues ();
 		}
+		
+		public partial class Style
+		{
+			
+			static Style()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style()
+			{
+			}
+		}
 	}
 }
 #pragma warning restore 1591

@@ -1,5 +1,4 @@
 using SysaDex.Portable.Helpers;
-using SysaDex.Portable.Resources;
 using SysaDex.Portable.Views;
 using System;
 using Xamarin.Essentials;

@@ -9,9 +9,10 @@ namespace SysaDex.Portable.Helpers
 
         /// <summary>
         /// Other values here are built from this one; keep it without a trailing slash, since paths
-        /// are appended starting with "/".
+        /// are appended starting with "/". The setting SYSADEX_BASE_ADDRESS (an environment
+        /// variable) points it at another Web API, such as one on this machine.
         /// </summary>
-        public static readonly string BaseAddressService = "https://www.elearning.example";
+        public static readonly string BaseAddressService = System.Environment.GetEnvironmentVariable("SYSADEX_BASE_ADDRESS") ?? "https://www.elearning.example";
         public static readonly string APIRelative = "/cv/API/";
         /// <summary>
         /// "[cult]" is replaced with the first two characters of the session culture.

@@ -59,9 +59,9 @@ namespace SysaDex.Portable.Models
         public Int32 IdSesion { get; set; }
         public string UrlFoto { get; set; }
         /// <summary>
-        /// Internal setter, so this value is filled from outside the assembly only by a serializer
-        /// that writes non-public setters.
+        /// Internal setter; JsonProperty lets the answer's JSON fill it.
         /// </summary>
+        [Newtonsoft.Json.JsonProperty]
         public Int32 IdPaisResidencia { get; internal set; }
     }
     /// <summary>
@@ -255,7 +255,7 @@ namespace SysaDex.Portable.Models
         public MailsAPIResponse()
         {
         }
-        public List<CorreosResult> Correos { get; set; }
+        public List<CorreoResult> Correos { get; set; }
         /// <summary>
         /// Single message, filled when one mail was requested by id instead of a list.
         /// </summary>

@@ -28,6 +28,7 @@ namespace SysaDex.Portable.Models
         public DateTime? FechaComentario { get; set; }
 
 
+        [Newtonsoft.Json.JsonProperty]
         public string Estado { get; internal set; }
 
         /// <summary>

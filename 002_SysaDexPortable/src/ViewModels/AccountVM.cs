@@ -465,7 +465,7 @@ namespace SysaDex.Portable.ViewModels
             APIRequestsLogged request = new APIRequestsLogged();
             SessionMobile.Current.SetBasicRequest(request);
             AccountAPIResponse response = await SysaDex.Portable.DataManagers.AppDataManager.GetDetalleCuentaAlumno(request);
-            if (response.ErrorType == Constants.ErrorType.NONE)
+            if (response.ErrorType == ErrorType.SinError)
             {
                 Cargos = response.DetalleCuenta;
                 FormaCobranza = response.FormaCobranza;
@@ -516,7 +516,7 @@ namespace SysaDex.Portable.ViewModels
             // Reset before the call so that a failed request leaves CompleteOK false.
             CompleteOK = false;
             PaymentAPIResponse response = await SysaDex.Portable.DataManagers.AppDataManager.MakePay(request);
-            if (response.ErrorType == Constants.ErrorType.NONE)
+            if (response.ErrorType == ErrorType.SinError)
             {
                 RptaCobranza = response.RptaCobranza;
                 URLDestino = response.URLDestino;

@@ -99,7 +99,7 @@ namespace SysaDex.Portable.ViewModels
 			SessionMobile.Current.SetBasicRequest (peticion);
 			Portable.Models.BillBoardAPIResponse respuesta = await AppDataManager.GetBillBoard (peticion);
 
-			if (respuesta.ErrorType == AppConstants.ErrorTypeServices.NONE) {
+			if (respuesta.ErrorType == Portable.Models.ErrorType.SinError) {
 				Cartelera = respuesta.Noticias;
 			} else {
 				// On error Cartelera is left unchanged, so the previous classroom's notices stay

@@ -103,7 +103,7 @@ namespace SysaDex.Portable.ViewModels
             SessionMobile.Current.SetBasicRequest(calendar);
 
             SchedulerAPIResponse cal = await AppDataManager.GetScheduler(calendar);
-            if (cal.ErrorType == Constants.K_ERROR_NONE)
+            if (cal.ErrorType == ErrorType.SinError)
             {
                 var li = new List<Appointment>();
                 foreach (var e in cal.Events)

@@ -209,7 +209,7 @@ namespace SysaDex.Portable.ViewModels
             rq.IdEstadoNota = (EstadosNota)FiltroNotaselected.Id;
 
             GradesStatusAPIResponse os = await AppDataManager.GetGradesStatus(rq);
-            if (os.ErrorType == Constants.K_ERROR_NONE)
+            if (os.ErrorType == ErrorType.SinError)
             {
                 // The unfiltered list is kept apart so the search can always filter from the full
                 // set.
@@ -251,7 +251,7 @@ namespace SysaDex.Portable.ViewModels
             rq.IdsAlumnoNota = lstIds;
 
             GradesStatusChangedAPIResponse ps = await AppDataManager.SetGradesStatus(rq);
-            if (ps.ErrorType == Constants.K_ERROR_NONE)
+            if (ps.ErrorType == ErrorType.SinError)
             {
                 // A response with no error but not saved is still shown as an error.
                 if (ps.Saved)

@@ -101,7 +101,7 @@ namespace SysaDex.Portable.ViewModels
         {
             IsBusy = true;
             MenuAPIResponse resMenu = await SessionMobile.Current.LoadMenu();
-            if (resMenu.ErrorType == Constants.K_ERROR_NONE)
+            if (resMenu.ErrorType == ErrorType.SinError)
             {
                 // Goes back only when the menus load; on an error the user stays on this view and
                 // sees the message.

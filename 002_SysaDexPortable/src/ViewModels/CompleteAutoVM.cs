@@ -247,7 +247,7 @@ namespace SysaDex.Portable.ViewModels
             request.IdExamen = IdExamen;
 
             var response = await AppDataManager.GetEvaluationsPending(request);
-            if (response.ErrorType == ErrorTypeApp.Ninguno)
+            if (response.ErrorType == ErrorType.SinError)
             {
                 Estructura = response.Estructura;
                 // The exam time comes in minutes and is kept in seconds; a missing value gives 0,
@@ -270,7 +270,7 @@ namespace SysaDex.Portable.ViewModels
                 requestSave.TipoAccion = TipoAccionEvaluacion.Inicio; // Iniciamos la evaluación
 
                 var responseSave = await AppDataManager.SaveExamen(requestSave);
-                if (responseSave.ErrorType == ErrorTypeApp.Ninguno)
+                if (responseSave.ErrorType == ErrorType.SinError)
                 {
                     IdAlumnoNota = responseSave.IdAlumnoNota;
                     //Iniciamos el cronometro
@@ -323,7 +323,7 @@ namespace SysaDex.Portable.ViewModels
             FillRespuestasSelected(Estructura);
 
             var responseSave = await AppDataManager.SaveExamen(requestSave);
-            if (responseSave.ErrorType == ErrorTypeApp.Ninguno)
+            if (responseSave.ErrorType == ErrorType.SinError)
             {
                 Resultado = responseSave.Resultado;
                 var completeResultado = new CompleteAutoResultV();

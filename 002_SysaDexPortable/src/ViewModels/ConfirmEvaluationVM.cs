@@ -97,7 +97,7 @@ namespace SysaDex.Portable.ViewModels
             request.IdAulaActiva = SessionMobile.Current.IdAulaActiva;
             request.IdExamen = IdExamen;
             var response = await AppDataManager.GetEvaluationsPending(request);
-            if (response.ErrorType == ErrorTypeApp.Ninguno)
+            if (response.ErrorType == ErrorType.SinError)
             {
                 Estructura = response.Examen;
                 var examen = Estructura;

@@ -204,7 +204,7 @@ namespace SysaDex.Portable.ViewModels
             SessionMobile.Current.SetBasicRequest(r);
             r.IdModulo = SelectedModulo.Id;
             ClasesAPIResponse response = await AppDataManager.GetClasesPorAulayModulo(r);
-            if (response.ErrorType == eErrorType.None)
+            if (response.ErrorType == ErrorType.SinError)
             {
                 // Newest classes first. Assigning the list also updates the class count shown in
                 // InfoMicro.
@@ -223,7 +223,7 @@ namespace SysaDex.Portable.ViewModels
             APIRequestsLogged r = new APIRequestsLogged();
             SessionMobile.Current.SetBasicRequest(r);
             ModulosAPIResponse response = await AppDataManager.GetModulos(r);
-            if(response.ErrorType == eErrorType.None)
+            if(response.ErrorType == ErrorType.SinError)
             {
                 Modulos = response.Modulos;
                 if (Modulos.Count > 0)
@@ -247,7 +247,7 @@ namespace SysaDex.Portable.ViewModels
             SessionMobile.Current.SetBasicRequest(r);
             r.IdEvento = SelectedClase.IdEvento;
             EventoAPIResponse response = await AppDataManager.GetClase(r);
-            if(response.ErrorType == eErrorType.None)
+            if(response.ErrorType == ErrorType.SinError)
             {
                 Evento = response.EventoCompleto;
             }

@@ -37,7 +37,7 @@ namespace SysaDex.Portable.ViewModels
             var request = new APIRequestsLogged();
             SessionMobile.Current.SetBasicRequest(request);
             var response = await AppDataManager.GetCurseDetail(request);
-            if (response.ErrorType == ErrorTypeApp.Ninguno)
+            if (response.ErrorType == ErrorType.SinError)
             {
                 // The description is HTML from the server and is shown as given through a web view
                 // source.

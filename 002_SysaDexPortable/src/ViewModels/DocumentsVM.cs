@@ -99,7 +99,7 @@ namespace SysaDex.Portable.ViewModels
             var request = new DocumentsAPIRequest();
             SessionMobile.Current.SetBasicRequest(request);
             var docsResponse = await AppDataManager.GetDocuments(request);
-            if (docsResponse.ErrorType == ErrorType.None)
+            if (docsResponse.ErrorType == ErrorType.SinError)
             {
                 // On success the setter also refreshes InfoMicro with the document count.
                 Documents = docsResponse.Documents;

@@ -76,7 +76,7 @@ namespace SysaDex.Portable.ViewModels
             request.TipoConsulta = TipoConsultaEvaluacion.Examenes_Pendientes;
             request.IdAulaActiva = SessionMobile.Current.IdAulaActiva;
             var genEvaluationResponse = await AppDataManager.GetEvaluationsPending(request);
-            if (genEvaluationResponse.ErrorType == ErrorType.None)
+            if (genEvaluationResponse.ErrorType == ErrorType.SinError)
             {
                 Examenes = genEvaluationResponse.ExamenesPendientes;
             }

@@ -57,7 +57,7 @@ namespace SysaDex.Portable.ViewModels
             // The single key "nickoemail" carries whatever the user typed, nick or e-mail alike.
             request.KeyValues.Add(new KeyValuePair<string, string>("nickoemail", NickoEmail));
             var ForgotPassReponse = await AppDataManager.ForgotMyPass(request);
-            if (ForgotPassReponse.ErrorType == ErrorType.None)
+            if (ForgotPassReponse.ErrorType == ErrorType.SinError)
             {
                 // A successful call with CompleteOK false and any error other than "NO_ENCONTRADO"
                 // sets no message and leaves CorreoEnviado false.

@@ -155,7 +155,7 @@ namespace SysaDex.Portable.ViewModels
             if (DeviceIdentifier.IdDevice == 0)
             {
                 var device = await DMgr.AppDataManager.GetDeviceId(DeviceIdentifier.GetAPIRequestDevice());
-                if (device.ErrorType == ErrorType.None)
+                if (device.ErrorType == ErrorType.SinError)
                 {
                     DeviceIdentifier.IdDevice = device.IdDevice;
                 }

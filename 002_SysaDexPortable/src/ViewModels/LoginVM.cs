@@ -103,7 +103,7 @@ namespace SysaDex.Portable.ViewModels
                             // With no transport error the failure is read as bad credentials;
                             // otherwise the stored error is shown. This assumes Login leaves a
                             // LoginInfo even on failure.
-                            if (SessionMobile.Current.LoginInfo.ErrorType == ErrorType.None)
+                            if (SessionMobile.Current.LoginInfo.ErrorType == ErrorType.SinError)
                             {
                                 Error = MyResourcesX.Resources.USUARIO_O_CLAVE_INCORRECTA_012;
                             }

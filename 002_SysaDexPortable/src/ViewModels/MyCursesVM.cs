@@ -120,7 +120,7 @@ namespace SysaDex.Portable.ViewModels
             request.IdAulaActiva = 0;
 
             var respuesta = await AppDataManager.GetMisCursos(request);
-            if (respuesta.ErrorType == ErrorHandler.ErrorType.NoError)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 // Courses are ordered by name, descending.
                 Cursos = respuesta.ListaCursos.OrderByDescending(c=>c.Nombre).ToList();
@@ -142,7 +142,7 @@ namespace SysaDex.Portable.ViewModels
             request.IdCurso = Id;
 
             var respuesta = await AppDataManager.GetCursoMasDatos(request);
-            if (respuesta.ErrorType == ErrorHandler.ErrorType.NoError)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 CursoDetallado = respuesta.Curso;
             }

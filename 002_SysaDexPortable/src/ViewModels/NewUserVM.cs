@@ -154,7 +154,7 @@ namespace SysaDex.Portable.ViewModels
                     if (validatorEmail.Validate(email))
                     {
                         var responseExist = await AppDataManager.UserExist(new APIRequestKeyValue() { Id = idusuario, KeyValues = new List<KeyValuePair<string, string>>() { new KeyValuePair<string, string>("email", email) } });
-                        if (responseExist.ErrorType == ErrorType.None)
+                        if (responseExist.ErrorType == ErrorType.SinError)
                         {
                             if (!responseExist.KeyBool[0].Value)
                             {
@@ -255,7 +255,7 @@ namespace SysaDex.Portable.ViewModels
                         sugerencianick = sugerencianick.Substring(0, 8);
 
                         var responseExist = await AppDataManager.UserExist(new APIRequestKeyValue() { KeyValues = new List<KeyValuePair<string, string>>() { new KeyValuePair<string, string>("numerodocumento", numerodocumento.ToString()), new KeyValuePair<string, string>("nick", sugerencianick) } });
-                        if (responseExist.ErrorType == ErrorType.None)
+                        if (responseExist.ErrorType == ErrorType.SinError)
                         {
                             var res = responseExist.KeyBool;
                             if (res[0].Value)
@@ -299,7 +299,7 @@ namespace SysaDex.Portable.ViewModels
                     else
                     {
                         var responseExist = await AppDataManager.UserExist(new APIRequestKeyValue() { KeyValues = new List<KeyValuePair<string, string>>() { new KeyValuePair<string, string>("nick", nick) } });
-                        if (responseExist.ErrorType == ErrorType.None)
+                        if (responseExist.ErrorType == ErrorType.SinError)
                         {
                             if (!responseExist.KeyBool[0].Value)
                             {
@@ -313,7 +313,7 @@ namespace SysaDex.Portable.ViewModels
 
 
                                 var respBD = await AppDataManager.AddStudent(bde);
-                                if (respBD.ErrorType == ErrorType.None)
+                                if (respBD.ErrorType == ErrorType.SinError)
                                 {
                                     if (respBD.Saved)
                                     {
@@ -371,7 +371,7 @@ namespace SysaDex.Portable.ViewModels
                             bde.Alumno.claveactivacion = int.Parse(CodigoValidacionCorreoOK) * 100;
 
                             var respBD = await AppDataManager.UpdStudent(bde);
-                            if (respBD.ErrorType == ErrorType.None)
+                            if (respBD.ErrorType == ErrorType.SinError)
                             {
                                 if (respBD.Saved)
                                 {
@@ -439,7 +439,7 @@ namespace SysaDex.Portable.ViewModels
 
                     ActualSession.StudentTablesAPIResponse = StudentTablesAPIResponse;
 
-                    if (SessionMobile.Current.StudentTablesAPIResponse.ErrorType == ErrorType.None)
+                    if (SessionMobile.Current.StudentTablesAPIResponse.ErrorType == ErrorType.SinError)
                     {
                         this.Paises = SessionMobile.Current.StudentTablesAPIResponse.Paises;
                         this.TiposDocumento = SessionMobile.Current.StudentTablesAPIResponse.TiposDocumento;

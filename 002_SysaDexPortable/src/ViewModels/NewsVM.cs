@@ -178,7 +178,7 @@ namespace SysaDex.Portable.ViewModels
                 return new Command(() =>
                 {
                     IsBusy = true;
-                    NavHelper.NavigateTo(new AccountV());
+                    NavHelper.NavigateTo(new VideoConferenceV());
                     IsBusy = false;
 
                 });
@@ -377,7 +377,7 @@ namespace SysaDex.Portable.ViewModels
             SessionMobile.Current.SetBasicRequest(request);
 
             var respuesta = await AppDataManager.GetNews(request);
-            if (respuesta.ErrorType == ErrorHandler.ErrorType.NoError)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 this.MensajesNoLeidos = respuesta.News.mensajeNoLeidos;
                 // A blank balance from the service is shown as "0".
@@ -415,7 +415,7 @@ namespace SysaDex.Portable.ViewModels
             SessionMobile.Current.SetBasicRequest(request);
 
             var respuesta = await AppDataManager.GetNewsDetail(request);
-            if (respuesta.ErrorType == ErrorHandler.ErrorType.NoError)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 this.CargosConVto = respuesta.CargosConVto;
                 this.ListaExamenes = respuesta.ListaExamenes;

@@ -252,7 +252,7 @@ namespace SysaDex.Portable.ViewModels
 
             var response = await AppDataManager.GetCarreras(bdLogin);
 
-            if (response.ErrorType == ErrorType.None)
+            if (response.ErrorType == ErrorType.SinError)
             {
                 AllCursos = response.Cursos;
                 this.Carreras = response.Carreras;

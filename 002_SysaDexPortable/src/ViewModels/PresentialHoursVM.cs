@@ -380,7 +380,7 @@ namespace SysaDex.Portable.ViewModels
             request.IdAlumnoAula = 0;
             HorasPresencialesAPIResponse respuesta = await AppDataManager.GetHorasPresenciales(request);
 
-            if (respuesta.ErrorType != TypeError.NoError)
+            if (respuesta.ErrorType != ErrorType.SinError)
             {
                 IsError = true;
                 Error = ErrorHandler.Create(respuesta.ErrorType, respuesta.Error, respuesta.ErrorContent);
@@ -404,7 +404,7 @@ namespace SysaDex.Portable.ViewModels
             SessionMobile.Current.SetBasicRequest(request);
             HorasPresencialesAPIResponse respuesta = await AppDataManager.GetHorasPresenciales(request);
 
-            if (respuesta.ErrorType != TypeError.NoError)
+            if (respuesta.ErrorType != ErrorType.SinError)
             {
                 IsError = true;
                 Error = ErrorHandler.Create(respuesta.ErrorType, respuesta.Error, respuesta.ErrorContent);
@@ -428,7 +428,7 @@ namespace SysaDex.Portable.ViewModels
             SessionMobile.Current.SetBasicRequest(request);
             HorasPresencialesAPIResponse respuesta = await AppDataManager.GetHorasPresenciales(request);
 
-            if (respuesta.ErrorType != TypeError.NoError)
+            if (respuesta.ErrorType != ErrorType.SinError)
             {
                 IsError = true;
                 Error = ErrorHandler.Create(respuesta.ErrorType, respuesta.Error, respuesta.ErrorContent);
@@ -503,7 +503,7 @@ namespace SysaDex.Portable.ViewModels
 
             HorasPresencialesAddorUpdAPIResponse respuesta = await AppDataManager.SaveHoraPresencial(request);
 
-            if (respuesta.ErrorType != TypeError.NoError)
+            if (respuesta.ErrorType != ErrorType.SinError)
             {
                 IsError = true;
                 Error = ErrorHandler.Create(respuesta.ErrorType, respuesta.Error, respuesta.ErrorContent);
@@ -547,7 +547,7 @@ namespace SysaDex.Portable.ViewModels
             ProcessCompleteAPIResponse respuesta = await AppDataManager.DeleteHoraPresencial(request);
 
             var result = false;
-            if (respuesta.ErrorType != TypeError.NoError)
+            if (respuesta.ErrorType != ErrorType.SinError)
             {
                 IsError = true;
                 Error = ErrorHandler.Create(respuesta.ErrorType, respuesta.Error, respuesta.ErrorContent);

@@ -1,6 +1,5 @@
 using SysaDex.Portable.DataManagers;
 using SysaDex.Portable.Helpers;
-using SysaDex.Portable.Helpers.Interfaces;
 using SysaDex.Portable.Models;
 using SysaDex.Portable.Views;
 using MyResourcesX;
@@ -650,7 +649,7 @@ namespace SysaDex.Portable.ViewModels
             var peticion = new APIRequestsLogged();
             SessionMobile.Current.SetBasicRequest(peticion);
             var respuesta = await AppDataManager.GetMisAlumnos(peticion);
-            if (respuesta.ErrorType == ErrorType.NoError)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 Alumnos = respuesta.ListaAlumnos;
                 SubTitle = MyResourcesX.Resources.CALIFICAR_ALUMNOS_DEL_AULA + ": " + SessionMobile.Current.NombreAulaActiva;
@@ -673,7 +672,7 @@ namespace SysaDex.Portable.ViewModels
             };
             SessionMobile.Current.SetBasicRequest(peticion);
             var respuesta = await AppDataManager.GetNotasParaCalificar(peticion);
-            if (respuesta.ErrorType == ErrorType.NoError)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 // Grades are shown newest first by FechaNota.
                 Notas = (from n in respuesta.Notas orderby n.FechaNota descending select n).ToList();
@@ -698,7 +697,7 @@ namespace SysaDex.Portable.ViewModels
             };
             SessionMobile.Current.SetBasicRequest(peticion);
             var respuesta = await AppDataManager.GetNotasParaCalificar(peticion);
-            if (respuesta.ErrorType == ErrorType.NoError)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 // NotaDetallada must be assigned before LlenarParaEdicion runs. Every N* setter
                 // called there copies its value into NotaDetallada, and they all dereference it.
@@ -816,7 +815,7 @@ namespace SysaDex.Portable.ViewModels
             }
             var respuesta = await AppDataManager.SaveNota(peticion);
             bool Result = false;
-            if (respuesta.ErrorType == ErrorType.NoError)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 // A response with no transport error can still be unsaved. In that case every
                 // validation message is joined with a trailing newline; for example, two errors
@@ -864,7 +863,7 @@ namespace SysaDex.Portable.ViewModels
             SessionMobile.Current.SetBasicRequest(peticion);            
             var respuesta = await AppDataManager.DeleteNota(peticion);
             bool Result = false;
-            if (respuesta.ErrorType == ErrorType.NoError)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 // When CompleteOK is false, the backend message is shown as a validation error and
                 // the page stays open.

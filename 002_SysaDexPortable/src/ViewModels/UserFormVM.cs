@@ -978,7 +978,7 @@ namespace SysaDex.Portable.ViewModels
                     // Both a reported error type and CompleteOK not being true count as failure.
                     // The error is passed to ErrorHandler, and idarchivo_foto keeps its previous
                     // value.
-                    if (respuesta.ErrorType != APIResponseErrorTypes.None || respuesta.CompleteOK != true)
+                    if (respuesta.ErrorType != ErrorType.SinError || respuesta.CompleteOK != true)
                     {
                         ErrorHandler.Create(respuesta.ErrorType, respuesta.Error, respuesta.ErrorContent);
                         ret = Resources.APP_NO_SE_HA_PODIDO_SUBIR_IMAGEN_REINTENTE;

@@ -166,7 +166,7 @@ namespace SysaDex.Portable.ViewModels
             request.IdModulo = SelectedModulo.Id;
 
             var respuesta = await DataManagers.AppDataManager.GetVideoConferences(request);
-            if (respuesta.ErrorType == Enumerators.ErrorPersonalizados.EXITO)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 // Newest first, by FechaCalendario.
                 VideoConferencias = respuesta.VideoConferencias.OrderByDescending(c => c.FechaCalendario).ToList();
@@ -197,7 +197,7 @@ namespace SysaDex.Portable.ViewModels
             SessionMobile.Current.SetBasicRequest(request);
 
             var respuesta = await DataManagers.AppDataManager.GetModulos(request);
-            if (respuesta.ErrorType == Enumerators.ErrorPersonalizados.EXITO)
+            if (respuesta.ErrorType == ErrorType.SinError)
             {
                 Modulos = respuesta.Modulos;
                 // Selecting the first module starts its session load; an empty list leaves the

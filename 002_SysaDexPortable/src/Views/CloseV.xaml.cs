@@ -1,4 +1,3 @@
-using SysaDex.Portable.Exceptions;
 using SysaDex.Portable.Helpers;
 using SysaDex.Portable.ViewModels;
 using Xamarin.Forms;

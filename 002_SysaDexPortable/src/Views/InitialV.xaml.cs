@@ -18,7 +18,7 @@ namespace SysaDex.Portable.Views
             // home indicator.
             Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<iOS>(), true);
             // No navigation bar is shown, so the page has no back button or title.
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             InitializeComponent();
         }
     }

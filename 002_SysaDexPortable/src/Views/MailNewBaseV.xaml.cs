@@ -29,7 +29,7 @@ namespace SysaDex.Portable.Views
             Appearing += async (sender, args) =>
             {
                 await CrossMedia.Current.Initialize();
-                if (await CrossPermissions.Current.CheckPermissionStatusAsync<StoragePermission>() != PermissionStatus.Granted)
+                if (await CrossPermissions.Current.CheckPermissionStatusAsync<StoragePermission>() != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                 {
                     await CrossPermissions.Current.RequestPermissionAsync<StoragePermission>();
                 }
@@ -57,7 +57,7 @@ namespace SysaDex.Portable.Views
         {
             var options = new PickOptions
             {
-                PickerTitle = Resources.ARCHIVO_ADJUNTO_138,
+                PickerTitle = MyResourcesX.Resources.ARCHIVO_ADJUNTO_138,
                 FileTypes = FilePickerFileType.Images
             };
 

@@ -1,5 +1,4 @@
 using SysaDex.Portable.Helpers;
-using SysaDex.Portable.Pages;
 using SysaDex.Portable.ViewModels;
 using Telerik.XamarinForms.Primitives;
 using Xamarin.Forms;

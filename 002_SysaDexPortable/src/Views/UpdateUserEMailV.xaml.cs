@@ -1,4 +1,3 @@
-using SysaDex.Portable.BLL;
 using SysaDex.Portable.Helpers;
 using SysaDex.Portable.Models;
 using MyResourcesX;

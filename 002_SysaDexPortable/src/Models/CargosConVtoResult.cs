@@ -1,0 +1,25 @@
+using SysaDex.Portable.Helpers;
+using System;
+using Xamarin.Forms;
+
+namespace SysaDex.Portable.Models
+{
+    /// <summary>
+    /// One charge with a due date, for the news page.
+    /// </summary>
+    public class CargosConVtoResult
+    {
+        public int IdCobranza { get; set; }
+        public string Nombre { get; set; }
+        public double Importe { get; set; }
+        public string NombreImagen { get; set; }
+        public DateTime FechaVto { get; set; }
+
+        public string LineaVto { get { return MyResourcesX.Resources.VENCIMIENTO_318 + ": " + Varios.GetFechaAbreviada(FechaVto); } }
+
+        /// <summary>
+        /// Bold once the due date has come.
+        /// </summary>
+        public FontAttributes FA { get { return FechaVto <= DateTime.Now ? FontAttributes.Bold : FontAttributes.None; } }
+    }
+}
