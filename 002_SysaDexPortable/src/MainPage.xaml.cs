@@ -1,9 +1,7 @@
 using SysaDex.Portable.Helpers;
 using SysaDex.Portable.Models;
 using SysaDex.Portable.Views;
-using System.Collections.Generic;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace SysaDex.Portable
 {
@@ -41,7 +39,7 @@ namespace SysaDex.Portable
                 new ItemMenuDisplay { Item = "MI_PERFIL_063", View = typeof(UpdateUserV) },
                 new ItemMenuDisplay { Item = "AULAS_141", View = typeof(ClassroomChangeV) }
             };
-            perfil.Heading = "MI_PERFIL_063";
+            perfil.Heading = "OPCIONES_382";
             groups.Add(perfil);
             ((ListView)drawer.DrawerContent).ItemsSource = groups;
         }
