@@ -14,7 +14,6 @@ namespace SysaDex.Portable
         {
             // Creates the drawer declared in XAML; until then the drawer field is null.
             InitializeComponent();
-            Title = SessionMobile.Current.NombreAulaActiva;
             var menu = new ListView
             {
                 IsGroupingEnabled = true,
@@ -28,11 +27,13 @@ namespace SysaDex.Portable
         }
 
         /// <summary>
-        /// The menu is built again each time the page shows, as a classroom change reloads it.
+        /// The menu is built again each time the page shows, as a classroom change reloads it and
+        /// the active classroom's name heads it.
         /// </summary>
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            Title = SessionMobile.Current.NombreAulaActiva;
             var groups = MenuUtils.Convert(SessionMobile.Current.Menu);
             var perfil = new MenuList
             {
