@@ -21,6 +21,7 @@ namespace SysaDex.Portable.Helpers
     {
         public static SessionMobile Current { get; } = new SessionMobile();
 
+        private LoginAPIResponse _LoginInfo;
         private ImageSource _UserImage;
         private string _NovedadesTotalesDisplay;
 
@@ -61,9 +62,10 @@ namespace SysaDex.Portable.Helpers
         /// </summary>
         public LoginAPIResponse LoginInfo
         {
-            get => Read<LoginAPIResponse>(Preferences.Get("logininfo", null));
+            get => _LoginInfo ?? (_LoginInfo = Read<LoginAPIResponse>(Preferences.Get("logininfo", null)));
             set
             {
+                _LoginInfo = value;
                 Preferences.Set("logininfo", value == null ? null : JsonConvert.SerializeObject(value));
                 ClearImage();
             }
