@@ -22,7 +22,8 @@ namespace SysaDex.WebApi
                 var sesion = c.Db.Insert("sesiones", "IdSesion", new JObject
                 {
                     ["IdUsuario"] = u["idusuario"], ["AToken"] = Guid.NewGuid().ToString("N"), ["IdDevice"] = c.Int("IdDevice"),
-                    ["Inicio"] = DateTime.Now, ["ATExpire"] = DateTime.Now.AddHours(12), ["Fin"] = null
+                    ["Inicio"] = DateTime.Now, ["ATExpire"] = DateTime.Now.AddHours(12), ["Fin"] = null,
+                    ["IdIdioma"] = c.IdIdioma
                 });
                 return new
                 {

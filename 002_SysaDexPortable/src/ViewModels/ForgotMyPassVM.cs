@@ -52,7 +52,7 @@ namespace SysaDex.Portable.ViewModels
         private async Task EnviarCorreoOlvidoClave()
         {
             var request = new APIRequestKeyValue();
-            request.Id = SessionMobile.Current.LoginInfo.Id;
+            request.Id = SessionMobile.Current.LoginInfo?.Id ?? 0;
             request.KeyValues = new List<KeyValuePair<string, string>>();
             // The single key "nickoemail" carries whatever the user typed, nick or e-mail alike.
             request.KeyValues.Add(new KeyValuePair<string, string>("nickoemail", NickoEmail));
