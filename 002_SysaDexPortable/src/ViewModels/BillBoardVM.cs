@@ -50,8 +50,6 @@ namespace SysaDex.Portable.ViewModels
 				return _SelectedNoticia;
 			}
 			set {
-				// Setting null leaves IsBusy true, because only a non-null selection reaches the
-				// reset below.
 				IsBusy = true;
 				SetProperty<Portable.Models.ForoResult> (ref _SelectedNoticia, value);
 				if (_SelectedNoticia != null) {
@@ -61,10 +59,10 @@ namespace SysaDex.Portable.ViewModels
 					// loaded notices.
 					vista.BindingContext = this;
 					NavHelper.NavigateTo (vista);
-					IsBusy = false;
 
 					OnPropertyChanged ("ExistBack");
 				}
+				IsBusy = false;
 			}
 		}
 
