@@ -13,7 +13,7 @@ namespace Telerik.XamarinForms.Input
         public static readonly BindableProperty AppointmentsSourceProperty =
             BindableProperty.Create(nameof(AppointmentsSource), typeof(IEnumerable), typeof(RadCalendar), null);
         public static readonly BindableProperty SelectedDateProperty =
-            BindableProperty.Create(nameof(SelectedDate), typeof(DateTime?), typeof(RadCalendar), null, BindingMode.TwoWay);
+            BindableProperty.Create(nameof(SelectedDate), typeof(DateTime?), typeof(RadCalendar), null, BindingMode.TwoWay, coerceValue: KeepInRange);
         public static readonly BindableProperty MinDateProperty =
             BindableProperty.Create(nameof(MinDate), typeof(DateTime), typeof(RadCalendar), DateTime.MinValue);
         public static readonly BindableProperty MaxDateProperty =
@@ -49,6 +49,15 @@ namespace Telerik.XamarinForms.Input
         {
             get => (DateTime)GetValue(DisplayDateProperty);
             set => SetValue(DisplayDateProperty, value);
+        }
+
+        /// <summary>
+        /// Days outside MinDate..MaxDate cannot be selected: the selection stays as it was.
+        /// </summary>
+        static object KeepInRange(BindableObject bindable, object value)
+        {
+            var calendar = (RadCalendar)bindable;
+            return value is DateTime date && (date.Date < calendar.MinDate.Date || date.Date > calendar.MaxDate.Date) ? calendar.SelectedDate : value;
         }
 
         /// <summary>
