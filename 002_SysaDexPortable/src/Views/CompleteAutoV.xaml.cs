@@ -42,7 +42,7 @@ namespace SysaDex.Portable.Views
                 var isLogout = await DisplayAlert(MyResourcesX.Resources.IMPORTANTE_106, MyResourcesX.Resources.APP_AVISO_SALIR_CON_0, "Yes", "No");
                 if (isLogout)
                 {
-                    await Navigation.PopAsync();
+                    await NavHelper.BackAsync();
                 }
             });
             // Returning true cancels the default back navigation; the page is popped only once the
