@@ -1,5 +1,7 @@
 // Stand-in for the campus Web API: the student's account and payment requests. A billing stand-in:
 // it records a payment request and sets the charge "A confirmar"; nothing here marks a charge paid.
+// The payment page of a method with URLPago is a small page served by this stand-in.
+using System.Text;
 using Newtonsoft.Json.Linq;
 
 namespace SysaDex.WebApi
@@ -8,6 +10,11 @@ namespace SysaDex.WebApi
     {
         internal static void MapPayments(WebApiServer api)
         {
+            foreach (var f in api.Store.Rows("formasCobranza").Where(f => f["URLPago"] != null))
+            {
+                api.Store.AddFile((string)f["URLPago"], Encoding.UTF8.GetBytes("<html><body><h1>" + f["Nombre"] + "</h1><p>Pago en línea del campus.</p></body></html>"), Store.ContentType((string)f["URLPago"]));
+            }
+
             api.Map("GET", "Payments/GetDetalleCuentaAlumno", c => new
             {
                 DetalleCuenta = Cargos(c).OrderByDescending(x => (DateTime)x["FechaCargo"]).Select(x =>
@@ -20,7 +27,8 @@ namespace SysaDex.WebApi
                 FormaCobranza = c.Db.Rows("formasCobranza").Select(f => Pick(f, "IdFormaCobranza", "Nombre", "Habilitada", "Descripcion", "ImporteDescuentoNac", "ImporteDescuentoExt"))
             });
 
-            // The amount due less the method's discount for the student's country of residence.
+            // The amount as the app shows it (charge times exchange rate) less the method's discount
+            // for the student's country of residence.
             api.Map("POST", "Payments/MakePay", c =>
             {
                 var pay = c.Obj("Payment") ?? new JObject();
@@ -34,7 +42,7 @@ namespace SysaDex.WebApi
                 {
                     return new { CompleteOK = false, Error = "FORMA_DE_PAGO_NO_HABILITADA" };
                 }
-                var importe = Math.Round(Importe(cargo), 2);
+                var importe = Math.Round((double)cargo["Monto"] * (double)cargo["CotizacionMoneda"], 2);
                 var descuento = (double?)forma[(int?)c.User["idpais_residencia"] == 9 ? "ImporteDescuentoNac" : "ImporteDescuentoExt"] ?? 0;
                 var total = Math.Max(0, importe - descuento);
                 var pago = c.Db.Insert("pagos", "IdPago", new JObject
@@ -51,7 +59,7 @@ namespace SysaDex.WebApi
                 }
                 return new
                 {
-                    CompleteOK = true, URLDestino = (string)forma["URLPago"],
+                    CompleteOK = true, URLDestino = c.Url((string)forma["URLPago"]),
                     SessionVars = new[]
                     {
                         new KeyValuePair<string, string>("IdPago", pago["IdPago"].ToString()),
