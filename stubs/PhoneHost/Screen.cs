@@ -123,11 +123,19 @@ namespace SysaDex.PhoneHost
         }
 
         /// <summary>One line: no icon glyphs, no line breaks.</summary>
+        private static readonly Dictionary<char, string> Icons = typeof(SysaDex.Portable.Helpers.IconF)
+            .GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+            .Select(f => (f.Name, Glyph: f.GetValue(null) as string))
+            .Where(f => f.Glyph?.Length == 1)
+            .GroupBy(f => f.Glyph[0])
+            .ToDictionary(g => g.Key, g => g.First().Name);
+
         public static string Clean(string text)
         {
             if (string.IsNullOrEmpty(text))
                 return "";
-            text = new string(text.Where(c => c < '\uE000' || c > '\uF8FF').ToArray());
+            // Font Awesome glyphs (private use area) show as the app's name for them, e.g. "(ANULADO)".
+            text = string.Concat(text.Select(c => c < '\uE000' || c > '\uF8FF' ? c.ToString() : Icons.TryGetValue(c, out var name) ? "(" + name + ")" : ""));
             return Regex.Replace(text, @"\s+", " ").Trim();
         }
         #endregion

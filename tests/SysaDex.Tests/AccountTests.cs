@@ -29,7 +29,7 @@ namespace SysaDex.Tests
             Assert.Contains("Certificación internacional", pendientes);
             Assert.DoesNotContain("Matrícula", pendientes);
             // Not annulled charges: 15000 + 10000 (balance left) + 50 + 15000 + 0 (paid).
-            Assert.Contains("Saldo a pagar\n40050.00", pendientes);
+            Assert.Contains("Saldo a pagar\n(M_MiCuenta)\n40050.00", pendientes);
 
             var realizados = phone.Do("pick \"Concepto de pago\" Realizado");
             Assert.Contains("Matrícula", realizados);

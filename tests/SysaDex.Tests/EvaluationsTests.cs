@@ -19,8 +19,8 @@ namespace SysaDex.Tests
             await using var phone = await Phone.StartAsync();
             phone.Login("anagarcia");
             var list = phone.Do("tap Opciones", "tap Exámenes");
-            Assert.Contains("Evaluación Módulo 1", list);
-            Assert.Contains("Evaluación Unidad 0", list);
+            Assert.Matches(@"Evaluación Módulo 1 \| \d", list);
+            Assert.Contains("Evaluación Unidad 0 | (ANULADO)", list);
 
             var confirm = phone.Do("tap Evaluación Módulo 1");
             Assert.Contains("4 Preguntas", confirm);
