@@ -184,8 +184,9 @@ namespace SysaDex.Portable.ViewModels
             get => _SelectedHoraPresencial;
             set
             {
-                SetProperty(ref _SelectedHoraPresencial, value);
-                if (_SelectedHoraPresencial != null)
+                // Only a certificate newly chosen opens: a list page left earlier and still bound
+                // hands the same one back.
+                if (SetProperty(ref _SelectedHoraPresencial, value) && _SelectedHoraPresencial != null)
                 {
                     Device.BeginInvokeOnMainThread(async () =>
                     {

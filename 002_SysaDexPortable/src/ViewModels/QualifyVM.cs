@@ -316,8 +316,9 @@ namespace SysaDex.Portable.ViewModels
             }
             set
             {
-                SetProperty(ref _SelectedNota, value);
-                if (_SelectedNota != null)
+                // Only a grade newly chosen opens: a list page left earlier and still bound hands
+                // the same one back.
+                if (SetProperty(ref _SelectedNota, value) && _SelectedNota != null)
                 {
                     // The load and navigation are deferred to the main thread so the property
                     // setter returns at once. The async work runs after the binding update has
@@ -699,15 +700,18 @@ namespace SysaDex.Portable.ViewModels
             var respuesta = await AppDataManager.GetNotasParaCalificar(peticion);
             if (respuesta.ErrorType == ErrorType.SinError)
             {
+                // The lists come first: a detail page left earlier may still be bound to this view
+                // model, and its pickers clear their selection when the lists change, which
+                // through the N* setters would clear the new grade's type, result and state.
+                TiposNota = respuesta.TiposNota;
+                ResultadosCursada = respuesta.ResultadosCursada;
+                EstadosNota = Constants.GetEstadosNota();
+
                 // NotaDetallada must be assigned before LlenarParaEdicion runs. Every N* setter
                 // called there copies its value into NotaDetallada, and they all dereference it.
                 NotaDetallada = respuesta.NotaDetallada;
                 
                 LlenarParaEdicion(respuesta.NotaDetallada);
-
-                TiposNota = respuesta.TiposNota;
-                ResultadosCursada = respuesta.ResultadosCursada;
-                EstadosNota = Constants.GetEstadosNota();
 
                 // The course result must be selected before the grade type. The TipoNotaSelected
                 // setter fills in result Id 1 when a result applies and none is selected yet.
@@ -767,8 +771,9 @@ namespace SysaDex.Portable.ViewModels
 
             // A grade without a date defaults to today at midnight. NFecha and NFechaHora get the
             // same value.
-            NFecha =  nota.Fecha ?? DateTime.Now.Date;
+            // NFechaHora first: a date picker still bound to NFecha keeps only the date.
             NFechaHora = nota.Fecha ?? DateTime.Now.Date;
+            NFecha =  nota.Fecha ?? DateTime.Now.Date;
 
             // A missing comment time defaults to now, including the time of day.
             NFechaHoraComentario = nota.FechaHoraComentario ?? DateTime.Now;
