@@ -412,9 +412,11 @@ namespace SysaDex.PhoneHost
         private void Row(ListView list, int group, int index, Cell cell)
         {
             // A row with buttons or boxes of its own shows them, to be acted on by themselves.
-            if (cell is ViewCell viewCell && HasActions(viewCell.View))
+            // Where the list's selection is bound, the row itself is tapped too (beside its boxes).
+            var actions = cell is ViewCell viewCell && HasActions(viewCell.View) ? viewCell.View : null;
+            if (actions != null && !list.IsSet(ListView.SelectedItemProperty))
             {
-                Walk(viewCell.View);
+                Walk(actions);
                 return;
             }
             var selected = list.SelectedItem != null && Equals(list.SelectedItem, cell.BindingContext) ? "* " : "";
@@ -426,6 +428,23 @@ namespace SysaDex.PhoneHost
                 else
                     list.NotifyRowTapped(group, index, cell);
             }, list);
+            WalkActions(actions);
+        }
+
+        /// <summary>Of a row tapped as a whole, only what is acted on by itself.</summary>
+        private void WalkActions(Element element)
+        {
+            if (element == null || !HasActions(element))
+                return;
+            if (element.LogicalChildren.Any(HasActions))
+            {
+                foreach (var child in element.LogicalChildren)
+                    WalkActions(child);
+            }
+            else
+            {
+                Walk(element);
+            }
         }
 
         private static bool HasActions(Element element)
