@@ -28,5 +28,15 @@ namespace SysaDex.Tests
             Assert.Contains("Bienvenido", again.Screen);
             Assert.Empty(phone.Server.Store.Rows("dispositivos"));
         }
+
+        [Fact]
+        public async Task UnreachableWebApiShowsTheConnectionError()
+        {
+            var server = await SysaDex.WebApi.WebApiHost.StartAsync();
+            await server.StopAsync();
+            await using var phone = await Phone.StartAsync(server);
+            Assert.Contains("-- popup --", phone.Screen);
+            Assert.Contains("Falló la conexión con los servidores", phone.Screen);
+        }
     }
 }
