@@ -62,23 +62,26 @@ namespace SysaDex.Tests
         }
 
         [Fact]
-        public async Task TheExamEndsByItselfWhenTheTimeRunsOut()
+        public async Task TheExamEndsByItselfWhenTheTimeRunsOutUnlessItWasSent()
         {
             await using var phone = await Phone.StartAsync();
             phone.Login("anagarcia");
-            // Evaluación SQL básico, classroom 2: one minute, three questions.
+            // Evaluación SQL básico, classroom 2: one minute, three questions, two attempts.
             phone.Do("tap Opciones", "tap Aulas", "tap Bases de Datos", "tap Exámenes", "tap Evaluación SQL básico");
-            Assert.Contains("1:00", phone.Do("tap Comenzar"));
+            // The first attempt is sent unanswered by hand: its time stops and it is not sent again.
+            Assert.Contains("Preguntas sin responder\n3\n", Lines(phone.Do("tap Comenzar", "tap Terminar examen", "tap OK")));
+            Assert.Contains("1:00", phone.Do("tap Opciones", "tap Exámenes", "tap Evaluación SQL básico", "tap Comenzar"));
             phone.Do("tap SELECT");
 
-            await Task.Delay(TimeSpan.FromSeconds(60));
-            for (var i = 0; i < 30 && !phone.Screen.Contains("(CompleteAutoResultV)"); i++)
+            // The first result page seen must be the second attempt's, which its time-out sends.
+            await Task.Delay(TimeSpan.FromSeconds(30));
+            for (var i = 0; i < 60 && !phone.Screen.Contains("(CompleteAutoResultV)"); i++)
             {
                 await Task.Delay(1000);
                 phone.Do("show");
             }
             Assert.Contains("Respuestas correctas\n1\nRespuestas incorrectas\n0\nPreguntas sin responder\n2\n", Lines(phone.Screen));
-            Assert.Equal(10.0 / 3, (double)Assert.Single(Intentos(phone, 4))["Nota"], 2);
+            Assert.Equal(new[] { 0, 3.33 }, Intentos(phone, 4).Select(n => (double)n["Nota"]));
         }
     }
 }

@@ -73,6 +73,7 @@ namespace SysaDex.Tests
             var news = phone.Login("anagarcia");
             Assert.Matches(@"Mensajes no leídos \]\s+0\s", news);
             Assert.Contains("(ConfirmEvaluationV)", phone.Do("tap Evaluación Módulo 1"));
+            Assert.Contains("(ConfirmEvaluationV)", phone.Do("back", "tap Evaluación Módulo 1"));
         }
 
         [Fact]

@@ -63,6 +63,7 @@ namespace SysaDex.Tests
             Assert.Equal(phone.Server.BaseAddress + "/CV/aulas/aula1/introduccion.pdf", pdf);
             Assert.StartsWith("%PDF", Encoding.ASCII.GetString(await FetchAsync(pdf)));
 
+            Assert.Contains("(PdfV)", phone.Do("back", "tap Introduccion.pdf"));
             var other = Line(phone.Do("back", "tap Ejemplos.txt"), "browser: ");
             Assert.Equal(phone.Server.BaseAddress + "/CV/aulas/aula1/ejemplos.txt", other);
             Assert.NotEmpty(await FetchAsync(other));
@@ -234,6 +235,9 @@ namespace SysaDex.Tests
             Assert.Single(phone.Server.Store.Rows("preinscripciones"), p => (int)p["IdUsuario"] == 4);
 
             Assert.Contains("(NewsV)", phone.Do("tap Inicio"));
+            // Logged in again, the student waits for a classroom.
+            phone.Do("tap Opciones", "tap Cerrar sesión", "tap 3");
+            Assert.Contains("Esperando aula virtual", phone.Login("diegososa"));
         }
 
         [Fact]

@@ -276,6 +276,9 @@ namespace SysaDex.Portable.ViewModels
                     //Iniciamos el cronometro
                     Device.StartTimer(TimeSpan.FromSeconds(1), () =>
                     {
+                        // Stops once the exam has been sent and has its result.
+                        if (Resultado != null)
+                            return false;
                         TiempoTranscurrido++;
 
                         if (TiempoTranscurrido < Tiempo)

@@ -114,9 +114,7 @@ namespace SysaDex.Portable.ViewModels
                     // folder for the service base address. Backslashes then become forward
                     // slashes, so "Docs\a\b.pdf" ends up as "<base>/a/b.pdf".
                     path = _SelectedArchivo.Path.Replace(Constants.DocsFolder, Constants.BaseAddressService);
-                    // Clears only the backing field, so no change notification is raised for this
-                    // reset.
-                    _SelectedArchivo = null;
+                    SelectedArchivo = null;
                     path = path.Replace("\\", "/");
                     // Takes the last three characters of the rewritten path, so the path must be
                     // at least three characters long. The check ignores case, so "PDF" and "pdf"

@@ -106,8 +106,7 @@ namespace SysaDex.Portable.ViewModels
         {
             get
             {
-                // Reads false while IsBusy is set; setting IsBusy alone raises no change
-                // notification for this property.
+                // Reads false while IsBusy is set; GetNews raises its change once IsBusy is cleared.
                 return _EsperandoAula && !IsBusy;
             }
             set
@@ -279,9 +278,7 @@ namespace SysaDex.Portable.ViewModels
                         detail.BindingContext = visita;
                         await NavHelper.NavigateToAsync(detail);
                         OnPropertyChanged("ExistBack");
-                        // Only the backing field is cleared, so no change notification is raised
-                        // and the list's selection is not reset.
-                        _ExamenSelected = null;
+                        ExamenSelected = null;
                         IsBusy = false;
                     });
                 };
@@ -404,6 +401,7 @@ namespace SysaDex.Portable.ViewModels
                 Application.Current.MainPage = new InitialV();
             }
             IsBusy = false;
+            OnPropertyChanged("EsperandoAula");
 
         }
         

@@ -42,11 +42,14 @@ namespace SysaDex.Portable.Views
 					if (file == null)
 						return;
 					FotoPathLocal.Text = file.Path;
-					// The image reads the stream lazily through this delegate, after the file is
+					// The photo is copied to memory, as the image reads its stream after the file is
 					// disposed below.
+					var photo = new System.IO.MemoryStream();
+					using (var source = file.GetStream())
+						source.CopyTo(photo);
 					foto.Source = ImageSource.FromStream(() =>
 					{
-						return file.GetStream();
+						return new System.IO.MemoryStream(photo.ToArray());
 					});
 					file.Dispose();
 				}
