@@ -44,8 +44,10 @@ namespace MyResourcesX {
                 // Lazily creates the manager on first use, and again after CleanResourceMan sets
                 // the field back to null. No lock is taken. Two threads that both find null can
                 // each build an instance; both read the same resources, and the field keeps
-                // whichever assignment runs last.
-                if (object.ReferenceEquals(resourceMan, null)) {
+                // whichever assignment runs last. The field is read once, so a CleanResourceMan
+                // on another thread cannot make this return null.
+                global::System.Resources.ResourceManager current = resourceMan;
+                if (object.ReferenceEquals(current, null)) {
                     // The base name must match the manifest name of the embedded .resources data
                     // in this assembly, namespace included. If it doesn't, construction still
                     // succeeds, and the first GetString throws MissingManifestResourceException.
@@ -54,10 +56,11 @@ namespace MyResourcesX {
                     // The field is assigned only after construction has finished, so any thread
                     // that sees a non-null value gets a complete instance.
                     resourceMan = temp;
+                    current = temp;
                 }
                 // All typed properties and helpers in this class go through this getter, so they
                 // share one instance and its per-culture caches.
-                return resourceMan;
+                return current;
             }
         }
 

@@ -80,6 +80,26 @@ namespace SysaDex.Tests
         }
 
         [Fact]
+        public async Task WithTheDefaultMethodDisabledThePaymentAsksForAMethod()
+        {
+            await using var phone = await Phone.StartAsync();
+            lock (phone.Server.Store.Lock)
+                phone.Server.Store.Find("formasCobranza", "IdFormaCobranza", 2)["Habilitada"] = false;
+            phone.Login("anagarcia");
+            var pay = phone.Do("tap Opciones", "tap Mi cuenta", "tap Cuota 2", "tap Pagar");
+            Assert.DoesNotContain("Exception", pay);
+            Assert.Contains("(PayV)", pay);
+            Assert.DoesNotContain("Transferencia bancaria", pay);
+
+            var sinForma = phone.Do("tap Pagar");
+            Assert.DoesNotContain("Exception", sinForma);
+            Assert.Contains("Seleccione la forma de pago", sinForma);
+            Assert.Empty(Pagos(phone));
+            Assert.Contains("Western Union", phone.Do("tap Cerrar", "pick \"Forma de pago\" \"Western Union\"", "tap Pagar"));
+            Assert.Equal(4, (int)Assert.Single(Pagos(phone))["IdFormaCobranza"]);
+        }
+
+        [Fact]
         public async Task DiscountFollowsTheResidenceCountryAndAForeignChargeIsConverted()
         {
             await using (var bruno = await Phone.StartAsync())

@@ -58,7 +58,12 @@ namespace SysaDex.Tests
         public async Task SignUpRefusesBadEmailMissingTermsTakenDocumentOrNickAndBadPasswords()
         {
             await using var phone = await Phone.StartAsync();
-            Assert.Contains("Dirección de correo incorrecta", phone.Do("tap \"Cree una cuenta aquí\"", "type E-mail nuevo@campus", "tap Siguiente"));
+            // Without internet the sign-up goes back to the start page, which opens it again once online.
+            var sinRed = phone.Do("offline on", "tap \"Cree una cuenta aquí\"");
+            Assert.Contains("(InitialV)", sinRed);
+            Assert.DoesNotContain("Exception", sinRed);
+            Assert.DoesNotContain("Exception", phone.Do("offline off", "tap \"Cree una cuenta aquí\""));
+            Assert.Contains("Dirección de correo incorrecta", phone.Do("type E-mail nuevo@campus", "tap Siguiente"));
             phone.Do("type E-mail nuevo.alumno@campus.com", "tap Siguiente");
             PersonalData(phone, "30111222");
             Assert.Contains("Debe leer y aceptar las Condiciones de uso", phone.Do("tap Siguiente"));
@@ -104,18 +109,45 @@ namespace SysaDex.Tests
         }
 
         [Fact]
+        public async Task PersonalDataOpensARecordWithValuesOutsideTheListsAndAsksForTheMissingDocument()
+        {
+            await using var phone = await Phone.StartAsync();
+            lock (phone.Server.Store.Lock)
+            {
+                var bruno = User(phone, 2);
+                bruno["idprovincia"] = 99;
+                bruno["idtipodocumento"] = 99;
+                bruno["idpais_nacionalidad"] = 999;
+                bruno["idpais_residencia"] = 999;
+                bruno["sexo"] = "X";
+                bruno["numerodocumento"] = null;
+            }
+            phone.Login("brunolopez");
+            Assert.DoesNotContain("Exception", phone.Do("tap Opciones", "tap \"Mi perfil\""));
+            var datos = phone.Do("tap \"Datos personales\"");
+            Assert.Contains("Domicilio: \"Av. Siempre Viva 102\"", datos);
+            var falta = phone.Do("tap Siguiente");
+            Assert.DoesNotContain("Exception", falta);
+            Assert.Contains("Hay problemas con algunos ítems: Número de documento", falta);
+            Assert.Contains("Sus datos personales han sido actualizados.", phone.Do("tap Cerrar", "type \"Número de documento\" 30222334", "tap Siguiente"));
+            Assert.Equal("30222334", (string)User(phone, 2)["numerodocumento"]);
+            Assert.Equal("X", (string)User(phone, 2)["sexo"]);
+        }
+
+        [Fact]
         public async Task EmailChangeNeedsTheMailedCode()
         {
             await using var phone = await Phone.StartAsync();
             phone.Login("anagarcia");
             OpenProfile(phone, "Correo");
-            Assert.Contains("Verificación por correo electrónico", phone.Do("type E-mail ana.nueva@campus.com", "tap Siguiente"));
-            Assert.StartsWith("MAIL to=ana.nueva@campus.com", LastMail(phone));
+            // A subdomain and a top-level domain of four letters are a valid address.
+            Assert.Contains("Verificación por correo electrónico", phone.Do("type E-mail ana.nueva@alumnos.campus.info", "tap Siguiente"));
+            Assert.StartsWith("MAIL to=ana.nueva@alumnos.campus.info", LastMail(phone));
             Assert.Contains("El código de verificación introducido es incorrecto", phone.Do("type \"Ingrese el código\" 000000", "tap Siguiente"));
             Assert.Equal("ana.garcia@campus.example", (string)User(phone, 1)["email"]);
 
             Assert.Contains("Su dirección de correo electrónico ha sido modificada", phone.Do($"type \"Ingrese el código\" {LastCode(phone)}", "tap Siguiente"));
-            Assert.Equal("ana.nueva@campus.com", (string)User(phone, 1)["email"]);
+            Assert.Equal("ana.nueva@alumnos.campus.info", (string)User(phone, 1)["email"]);
         }
 
         [Fact]

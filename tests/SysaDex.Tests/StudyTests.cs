@@ -268,6 +268,8 @@ namespace SysaDex.Tests
             Assert.Contains("-- popup --", screen);
             Assert.Contains("impide su conexión a internet", screen);
             Assert.DoesNotContain("-- popup --", phone.Do("tap Cerrar"));
+            // The calendar is not left busy once its error is closed.
+            Assert.DoesNotContain("(busy...)", phone.Do("tap Opciones", "tap Calendario", "tap Cerrar"));
             Assert.Contains("Clase 1: Introducción", phone.Do("offline off", "tap Opciones", "tap Contenidos"));
         }
     }

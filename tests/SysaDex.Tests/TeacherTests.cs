@@ -121,6 +121,25 @@ namespace SysaDex.Tests
         }
 
         [Fact]
+        public async Task StateChangeScreenOutlivesAFailedLoadAndAFailedChange()
+        {
+            await using var phone = await Phone.StartAsync();
+            phone.Login("academica");
+            Assert.Contains("-- popup --", phone.Do("offline on", "tap Opciones", "tap Calificaciones - Cambio de estado"));
+            var busqueda = phone.Do("tap Cerrar", "offline off", "type 2 ortiz");
+            Assert.DoesNotContain("Exception", busqueda);
+            Assert.Contains("Ortiz, Gabriela | [ ] 8.5", phone.Do("pick \"Estado nota\" Rechazada", "pick \"Estado nota\" Pendiente", "type 2 gabriela"));
+
+            phone.Do("tap 5", "offline on", "tap Confirmar");
+            Assert.Contains("-- popup --", phone.Do("tap OK"));
+            var lista = phone.Do("tap Cerrar", "offline off");
+            Assert.Contains("Ortiz, Gabriela | [ ] 8.5", lista);
+            Assert.DoesNotContain("Exception", phone.Do("tap Confirmar"));
+            phone.Do("tap 5", "tap Confirmar", "tap OK");
+            Assert.Equal(3, (int)Nota(phone, 6, "Parcial 1")["IdEstadoNota"]);
+        }
+
+        [Fact]
         public async Task MyCoursesOpenReadOnlyUnlessEditable()
         {
             await using var phone = await Phone.StartAsync();
@@ -137,6 +156,11 @@ namespace SysaDex.Tests
             var bd = phone.Do("tap Volver", "tap Bases de Datos");
             Assert.Contains("Máximo alumnos: \"50\"\n", bd);
             Assert.Contains("Curso relacionado con la Carrera: \"Programación I\"\n", bd);
+
+            // A detail that cannot be loaded is not opened.
+            var sinRed = phone.Do("tap Volver", "offline on", "tap Programación I");
+            Assert.Contains("-- popup --", sinRed);
+            Assert.Contains("(MyCursesV)", sinRed);
         }
 
         [Fact]

@@ -89,6 +89,7 @@ namespace SysaDex.Portable.Helpers
             }
             set
             {
+                _IdDevice = value;
                 Preferences.Set("dataiddevice", value);
             }
         }

@@ -7,7 +7,7 @@ namespace SysaDex.Portable.Helpers
     /// </summary>
     public class EmailValidator : IValidationRule<string>
     {
-        private const string pattern = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$";
+        private const string pattern = @"^([\w\.\-]+)@([\w\-]+)((\.[\w\-]+)*(\.(\w){2,}))$";
 
         #region IValidationRule implementation
         public string Description

@@ -173,7 +173,13 @@ namespace SysaDex.Portable.ViewModels
             set
             {
                 // Reads Pay and FormaCobranza, so both must be set and the value must match a
-                // loaded payment method before this runs.
+                // loaded payment method before this runs. No method chosen (the default one is
+                // not offered) only clears the selection.
+                if (value == null)
+                {
+                    SetProperty(ref _SelectedFormaPago, value);
+                    return;
+                }
                 FormaCobranzaResult formaCobranza =  FormaCobranza.Where(f => f.IdFormaCobranza == value.Id).FirstOrDefault();
                 #region CUSTOM 
                 // Id 4 gets its own notice, other ids below 10 share one text, and ids of 10 or
@@ -376,6 +382,12 @@ namespace SysaDex.Portable.ViewModels
             {
                 return new Command(async () =>
                 {
+                    if (SelectedFormaPago == null)
+                    {
+                        IsError = true;
+                        Error = Resources.SELECCIONE_LA_FORMA_DE_PAGO_102;
+                        return;
+                    }
                     await SaveCobranza();
                     if (CompleteOK)
                     {
@@ -527,9 +539,9 @@ namespace SysaDex.Portable.ViewModels
                     string getVars = "";
                     foreach (KeyValuePair<string, string> var in SessionVars)
                     {
-                        // Joins pairs as key=value with "&"; for example a=1 and b=2 give
+                        // Joins escaped pairs as key=value with "&"; for example a=1 and b=2 give
                         // "a=1&b=2", and the URL becomes URLDestino?a=1&b=2.
-                        getVars = getVars + ((getVars == "") ? "" : "&") + var.Key.ToString() + "=" + var.Value.ToString();
+                        getVars = getVars + ((getVars == "") ? "" : "&") + Uri.EscapeDataString(var.Key.ToString()) + "=" + Uri.EscapeDataString(var.Value.ToString());
                     }
                     // Any non-null list appends "?", even when it holds no pairs.
                     URLDestino = URLDestino + "?" + getVars;

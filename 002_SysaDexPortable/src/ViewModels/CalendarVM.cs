@@ -106,7 +106,7 @@ namespace SysaDex.Portable.ViewModels
             if (cal.ErrorType == ErrorType.SinError)
             {
                 var li = new List<Appointment>();
-                foreach (var e in cal.Events)
+                foreach (var e in cal.Events ?? new List<SchedulerViewModel>())
                 {
                     // An end at exactly midnight is read as an all-day value and moved to 08:00 of
                     // the same day, e.g. 2024-03-05 00:00 becomes 2024-03-05 08:00.
@@ -135,8 +135,8 @@ namespace SysaDex.Portable.ViewModels
                     // afterwards, so the view never sees a half-updated range.
                     _FechaMin = cal.Events.Min(e => e.FechaCalendario).GetValueOrDefault(DateTime.MinValue);
                     // The range runs one week past the last event, e.g. a last event on the 10th
-                    // gives a maximum of the 17th.
-                    _FechaMax = FechaMaxima.GetValueOrDefault(DateTime.MaxValue).AddDays(7);
+                    // gives a maximum of the 17th; without any dated event it stays open.
+                    _FechaMax = FechaMaxima?.AddDays(7) ?? DateTime.MaxValue;
 
                     // Keeps the maximum at least a week after the minimum if the computed values
                     // end up reversed.
@@ -153,15 +153,13 @@ namespace SysaDex.Portable.ViewModels
 
                 DisplayFecha = fechaInicial;
                 SelectedFecha = fechaInicial;
-
-                // Busy is cleared only on success; after an error it stays set.
-                IsBusy = false;
             }
             else
             {
                 IsError = true;
                 Error = ErrorHandler.Create(cal.ErrorType, cal.Error, cal.ErrorContent);
             }
+            IsBusy = false;
         }
         #endregion
     }

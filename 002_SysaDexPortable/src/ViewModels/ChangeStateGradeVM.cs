@@ -16,8 +16,8 @@ namespace SysaDex.Portable.ViewModels
     {
         #region Attributes
         private string _TextoBusqueda;
-        private List<NotasCambioEstadoViewModel> _NotasBase;
-        private List<NotasCambioEstadoViewModel> _Notas;
+        private List<NotasCambioEstadoViewModel> _NotasBase = new List<NotasCambioEstadoViewModel>();
+        private List<NotasCambioEstadoViewModel> _Notas = new List<NotasCambioEstadoViewModel>();
         private NotasCambioEstadoViewModel _NotaSelected;
         private List<DataListBox> _FiltroNotas;
         private DataListBox _FiltroNotaselected;
@@ -251,6 +251,8 @@ namespace SysaDex.Portable.ViewModels
             rq.IdsAlumnoNota = lstIds;
 
             GradesStatusChangedAPIResponse ps = await AppDataManager.SetGradesStatus(rq);
+            // The kept rows come back, unchecked, until the list is reloaded.
+            Notas = copyList;
             if (ps.ErrorType == ErrorType.SinError)
             {
                 // A response with no error but not saved is still shown as an error.

@@ -74,8 +74,8 @@ namespace SysaDex.Portable.ViewModels
                     {
                         IsBusy = true;
                         await GetClase();
-                        // Navigates to the detail view only when an event has been loaded.
-                        if(Evento != null)
+                        // Navigates to the detail view only when this class's event has been loaded.
+                        if(Evento != null && !IsError)
                         {
                             ContentDetailV v = new ContentDetailV();
                             Title = Resources.CLASE_168;
@@ -84,6 +84,8 @@ namespace SysaDex.Portable.ViewModels
                             await NavHelper.NavigateToAsync(v);
                             OnPropertyChanged("ExistBack");
                         }
+                        else
+                            SelectedClase = null;
                         IsBusy = false;
                     });
                 }

@@ -26,9 +26,9 @@ namespace SysaDex.Portable.ViewModels
             {
                 return new Command(async () =>
                 {
-                    // Once the mail has been sent the command does nothing, so repeated taps send
-                    // one request at most.
-                    if (!CorreoEnviado)
+                    // Once the mail has been sent, or while it is being sent, the command does
+                    // nothing, so repeated taps send one request at most.
+                    if (!CorreoEnviado && !IsBusy)
                     {
                         IsBusy = true;
                         await EnviarCorreoOlvidoClave();

@@ -49,14 +49,20 @@ namespace SysaDex.Portable.ViewModels
                         IsBusy = true;
                         var View = new GradeOneV();
                         // The detail is loaded before the page is shown, so it binds to ready
-                        // data. This view model becomes the detail page's context too.
+                        // data; a detail that failed to load is not shown. This view model
+                        // becomes the detail page's context too.
                         await LoadOneGrade(_SelectedNota.IdAlumnoNota);
                         // InfoMicro is cleared so the count of the list does not show on the
                         // detail page.
                         InfoMicro = "";
-                        View.BindingContext = this;
-                        await NavHelper.NavigateToAsync(View);
-                        OnPropertyChanged("ExistBack");
+                        if (!IsError)
+                        {
+                            View.BindingContext = this;
+                            await NavHelper.NavigateToAsync(View);
+                            OnPropertyChanged("ExistBack");
+                        }
+                        else
+                            SelectedNota = null;
                         IsBusy = false;
                     });
                 }

@@ -61,15 +61,18 @@ namespace SysaDex.Portable.ViewModels
                         var veruno = new MyCurseDetailV();
 
                         // The detail is loaded before the page is bound, so the page binds to
-                        // CursoDetallado as it stands after this call; on failure it keeps the
-                        // previous course's detail and IsError is set.
+                        // CursoDetallado as it stands after this call; on failure IsError is set
+                        // and the page is not opened.
                         await LoadOneCurse(_SelectedCurso.IdCurso);
                         InfoMicro = "";
-                        // The detail page shares this view model instead of a new one, so back
-                        // navigation returns to the same list state.
-                        veruno.BindingContext = this;
-                        await NavHelper.NavigateToAsync(veruno);
-                        OnPropertyChanged("ExistBack");
+                        if (!IsError)
+                        {
+                            // The detail page shares this view model instead of a new one, so
+                            // back navigation returns to the same list state.
+                            veruno.BindingContext = this;
+                            await NavHelper.NavigateToAsync(veruno);
+                            OnPropertyChanged("ExistBack");
+                        }
                         // Setting null re-enters this setter, which skips the navigation branch.
                         SelectedCurso = null;
                         IsBusy = false;

@@ -429,7 +429,7 @@ namespace SysaDex.Portable.ViewModels
             }
             if (this.activado == false)
             {
-                Task.Run(async () =>
+                Device.BeginInvokeOnMainThread(async () =>
                 {
 
                     StudentTablesAPIRequest bducr = new StudentTablesAPIRequest();
@@ -480,7 +480,7 @@ namespace SysaDex.Portable.ViewModels
                                   SessionMobile.Current.StudentTablesAPIResponse.Error,
                                   SessionMobile.Current.StudentTablesAPIResponse.ErrorContent
                              );
-                        Application.Current.MainPage = new InitialV();
+                        NavHelper.NavigateClearTo(new InitialV());
 
                     }
 

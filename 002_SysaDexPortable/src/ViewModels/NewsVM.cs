@@ -353,14 +353,17 @@ namespace SysaDex.Portable.ViewModels
         void Aula_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
 
-            // Changing the active classroom reloads both counters and detail lists, without the
-            // student check used in the constructor.
+            // Changing the active classroom reloads the counters, and the detail lists for
+            // students, as the constructor does.
             if (e.PropertyName == nameof(SessionMobile.IdAulaActiva))
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     await GetNews();
-                    await GetNewsDetail();
+                    if (SessionMobile.Current.LoginInfo.Tipo == 5)
+                    {
+                        await GetNewsDetail();
+                    }
                 });
             }
 
@@ -398,7 +401,7 @@ namespace SysaDex.Portable.ViewModels
                 IsError = true;
                 Error = ErrorHandler.Create(respuesta.ErrorType, respuesta.Error, respuesta.ErrorContent);
                 // Any failure replaces the whole navigation stack with the initial page.
-                Application.Current.MainPage = new InitialV();
+                NavHelper.NavigateClearTo(new InitialV());
             }
             IsBusy = false;
             OnPropertyChanged("EsperandoAula");
@@ -425,7 +428,7 @@ namespace SysaDex.Portable.ViewModels
                 IsError = true;
                 Error = ErrorHandler.Create(respuesta.ErrorType, respuesta.Error, respuesta.ErrorContent);
                 // A failure here also replaces the main page, even when the counters loaded.
-                Application.Current.MainPage = new InitialV();
+                NavHelper.NavigateClearTo(new InitialV());
             }
             IsBusy2 = false;
         }

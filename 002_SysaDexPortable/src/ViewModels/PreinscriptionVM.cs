@@ -266,7 +266,7 @@ namespace SysaDex.Portable.ViewModels
             {
                 IsError = true;
                 Error = ErrorHandler.Create(response.ErrorType, response.Error, response.ErrorContent);
-                Application.Current.MainPage = new InitialV();
+                NavHelper.NavigateClearTo(new InitialV());
             }
 
             IsBusy = false;

@@ -220,11 +220,9 @@ namespace SysaDex.Portable.ViewModels
             set
             {
                 SetProperty(ref _Alumnos, value);
-                // This reports the count of the hours list, not the students, so setting Alumnos
-                // leaves the count from the last hours list loaded.
-                if (_HorasPresenciales != null)
+                if (_Alumnos != null)
                 {
-                    InfoMicro = string.Format(Constants.K_INFO_MICRO_DEFAULT, _HorasPresenciales.Count());
+                    InfoMicro = string.Format(Constants.K_INFO_MICRO_DEFAULT, _Alumnos.Count());
                 }
                 else
                 {
@@ -444,8 +442,10 @@ namespace SysaDex.Portable.ViewModels
                 Instituciones = respuesta.Instituciones;
                 TipoCertificadosPresenciales = respuesta.TipoCertificadosPresenciales;
 
-                // A null institution or a type id of 0 means nothing is chosen, so the current
-                // picker selection is left unchanged.
+                // A null institution or a type id of 0 means nothing is chosen, so the pickers
+                // start empty.
+                InstitucionSelected = null;
+                TipoCertificadoPresencialSelected = null;
                 if (HoraPresencialCompleta.IdInstitucion != null)
                 {
                     // FirstOrDefault yields null when the id is not in the list, and the setter

@@ -879,6 +879,7 @@ namespace SysaDex.Portable.ViewModels
                 else
                 {
                     ValidErrors = "";
+                    Result = true;
                     VolverALista.Execute(null);
                 }
             }

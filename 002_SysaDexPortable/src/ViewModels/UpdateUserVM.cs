@@ -458,7 +458,7 @@ namespace SysaDex.Portable.ViewModels
                     {
                         IsError = true;
                         Error = ErrorHandler.Create(SessionMobile.Current.StudentTablesAPIResponse.ErrorType, SessionMobile.Current.StudentTablesAPIResponse.Error, SessionMobile.Current.StudentTablesAPIResponse.ErrorContent);
-                        Xamarin.Forms.Application.Current.MainPage = new InitialV();
+                        NavHelper.NavigateClearTo(new InitialV());
                     }
                 }
 

@@ -198,10 +198,10 @@ namespace SysaDex.Portable.ViewModels
         {
             get
             {
-                // "" doubles as the "not loaded yet" marker, so while the number is empty, every
-                // read goes back to Preferences. The stored key has an extra "x" compared with the
+                // "" and null double as the "not loaded yet" marker, so while the number is empty,
+                // every read goes back to Preferences. The stored key has an extra "x" compared with the
                 // other fields' keys, and readers of the saved data must use that exact key.
-                if (_numerodocumento == "")
+                if (string.IsNullOrEmpty(_numerodocumento))
                 {
                     string hola = Preferences.Get("fxnumerodocumento", "");
                     _numerodocumento = hola;
@@ -211,7 +211,7 @@ namespace SysaDex.Portable.ViewModels
             set
             {
                 SetProperty(ref _numerodocumento, value, nameof(numerodocumento));
-                Preferences.Set("fxnumerodocumento", _numerodocumento.ToString());
+                Preferences.Set("fxnumerodocumento", _numerodocumento);
             }
         }
 
@@ -548,7 +548,7 @@ namespace SysaDex.Portable.ViewModels
             }
         }
 
-        public bool? _MensajesporMail = true;
+        public bool? _MensajesporMail;
         public bool MensajesporMail
         {
             get
@@ -648,8 +648,9 @@ namespace SysaDex.Portable.ViewModels
             {
                 SetProperty(ref _PaisResidenciaSelected, value, nameof(PaisResidenciaSelected));
                 // Choosing an entry also copies its Id into the persisted id field, keeping the id
-                // and the selection in step.
-                idpais_residencia = _PaisResidenciaSelected.Id;
+                // and the selection in step; no entry leaves the id as it is.
+                if (_PaisResidenciaSelected != null)
+                    idpais_residencia = _PaisResidenciaSelected.Id;
             }
         }
 
@@ -663,7 +664,8 @@ namespace SysaDex.Portable.ViewModels
             set
             {
                 SetProperty(ref _PaisNacionalidadSelected, value, nameof(PaisNacionalidadSelected));
-                idpais_nacionalidad = _PaisNacionalidadSelected.Id;
+                if (_PaisNacionalidadSelected != null)
+                    idpais_nacionalidad = _PaisNacionalidadSelected.Id;
             }
         }
 
@@ -690,7 +692,8 @@ namespace SysaDex.Portable.ViewModels
             set
             {
                 SetProperty(ref _TipoDocumentoSelected, value, nameof(TipoDocumentoSelected));
-                idtipodocumento = _TipoDocumentoSelected.Id;
+                if (_TipoDocumentoSelected != null)
+                    idtipodocumento = _TipoDocumentoSelected.Id;
             }
         }
 
@@ -717,7 +720,8 @@ namespace SysaDex.Portable.ViewModels
             set
             {
                 SetProperty(ref _ProvinciaSelected, value, nameof(ProvinciaSelected));
-                idprovincia = _ProvinciaSelected.Id;
+                if (_ProvinciaSelected != null)
+                    idprovincia = _ProvinciaSelected.Id;
             }
         }
 
@@ -781,8 +785,9 @@ namespace SysaDex.Portable.ViewModels
                 SetProperty(ref _SexoSelected, value, nameof(SexoSelected));
                 // Only the first character of the localized name is kept, so the stored code
                 // depends on the app language at the time of selection. Two entries whose names
-                // start with the same letter could not be told apart.
-                sexo = _SexoSelected.Nombre.Substring(0, 1);
+                // start with the same letter could not be told apart. No entry leaves it as it is.
+                if (_SexoSelected != null)
+                    sexo = _SexoSelected.Nombre.Substring(0, 1);
             }
         }
 

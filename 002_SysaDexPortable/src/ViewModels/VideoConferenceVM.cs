@@ -173,6 +173,7 @@ namespace SysaDex.Portable.ViewModels
                 Link = respuesta.Link;
                 CabeceraFecha = respuesta.CabeceraFecha;
                 // MostrarLink turns true when at least one session allows its link.
+                MostrarLink = false;
                 foreach (var item in VideoConferencias)
                 {
                     if (item.MostrarLink)
